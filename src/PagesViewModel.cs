@@ -155,6 +155,9 @@ namespace RotatePDF
 
         private void DeleteThrewException(Task<int> task)
         {
+            // Unlocked first: the window closes from its problem handler.
+            locked = false;
+
             // Each inner exception raises its own problem event, using the same fatal rules as
             // GetNumberOfPages.
             foreach (Exception e in task.Exception.InnerExceptions) //should only be one, but could be flattened I think

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
+using System.Threading.Tasks;
 using System.Linq;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
@@ -125,6 +126,34 @@ namespace RotatePDF.Tests
 
             File.WriteAllText(temp, "");
             Assert.EndsWith(@"\a-TEMP1.pdf", FileUtilities.GetGoodFileName(file, "-TEMP"));
+        }
+
+        [Fact]
+        public async Task FailedDeleteLetsTheWindowCloseAndLeavesNoTempFile()
+        {
+            string file = MakePdf(5);
+            List<bool> problems = new List<bool>();
+            PagesViewModel vm = Open(file, problems);
+            vm.PageToAdd = 1;
+            vm.AddPage.Execute(null);
+            File.Delete(file);
+
+            // The window closes from its problem handler, so closing is tried there.
+            TaskCompletionSource<CancelEventArgs> closed = new TaskCompletionSource<CancelEventArgs>();
+            int waits = 0;
+            vm.wait += (sender, e) => waits++;
+            vm.problem += (sender, e) =>
+            {
+                CancelEventArgs closing = new CancelEventArgs();
+                vm.OnWindowClosing(this, closing);
+                closed.SetResult(closing);
+            };
+            vm.DeletePages.Execute(null);
+
+            Assert.False((await closed.Task.WaitAsync(TimeSpan.FromSeconds(10))).Cancel);
+            Assert.Equal(0, waits);
+            Assert.Equal(new[] { false }, problems);
+            Assert.Empty(AllFiles());
         }
     }
 }
