@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Linq;
 using iTextSharp.text;
@@ -126,6 +127,30 @@ namespace RotatePDF.Tests
 
             File.WriteAllText(temp, "");
             Assert.EndsWith(@"\a-TEMP1.pdf", FileUtilities.GetGoodFileName(file, "-TEMP"));
+        }
+
+        [Fact]
+        public void ClosingIsRefusedWhileADeleteRuns()
+        {
+            string file = MakePdf(5);
+            long length = new FileInfo(file).Length;
+            PagesViewModel vm = Open(file, new List<bool>());
+            int waits = 0;
+            vm.wait += (sender, e) => waits++;
+            vm.PageToAdd = 1;
+            vm.AddPage.Execute(null);
+
+            vm.DeletePages.Execute(null);
+            CancelEventArgs closing = new CancelEventArgs();
+            vm.OnWindowClosing(this, closing);
+
+            Assert.True(closing.Cancel);
+            Assert.Equal(1, waits);
+            Assert.False(vm.AddPage.CanExecute(null));
+            // The folder is removed only once the delete has ended: the "-TEMP" file is gone and the
+            // PDF is rewritten. Reading the PDF instead could hold it while it is copied.
+            Assert.True(SpinWait.SpinUntil(() => AllFiles().Length == 1 &&
+                new FileInfo(file) is { Exists: true } pdf && pdf.Length != length, 10000));
         }
 
         [Fact]
