@@ -25,7 +25,7 @@ namespace MicroMvvm
 
         public bool CanExecute(object parameter)
         {
-            return canExecute == null || canExecute();
+            return canExecute();
         }
 
         public void Execute(object parameter)
