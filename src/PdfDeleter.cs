@@ -32,6 +32,9 @@ namespace RotatePDF
             string tempFileNamePath = FileUtilities.GetGoodFileName(FileForPageRemoval, tempSuffix);
 
             int noPages = 0;
+            // Set from deleting the original until the copy replaces it: then the temporary file
+            // holds the only copy of the document.
+            bool onlyCopyInTemp = false;
 
             try
             {
@@ -55,7 +58,9 @@ namespace RotatePDF
                 // Runs only after the stamper is disposed, so the temporary file is complete
                 // before the original is deleted.
                 File.Delete(FileForPageRemoval);
+                onlyCopyInTemp = true;
                 File.Copy(tempFileNamePath, FileForPageRemoval);
+                onlyCopyInTemp = false;
             }
             catch
             {
@@ -63,8 +68,11 @@ namespace RotatePDF
             }
             finally
             {
-                // The temporary file is removed whether or not the copy succeeded.
-                File.Delete(tempFileNamePath);
+                // The temporary file is removed unless a failed copy left it the only copy.
+                if (!onlyCopyInTemp)
+                {
+                    File.Delete(tempFileNamePath);
+                }
             }
 
             return noPages;
