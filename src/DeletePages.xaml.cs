@@ -46,7 +46,7 @@ namespace RotatePDF
                 }
                 else
                 {
-                    MakeProblemOpeningFiledDialog();
+                    MakeProblemOpeningFileDialog();
                     this.Close();
                 }
             }));
@@ -87,7 +87,7 @@ namespace RotatePDF
             }
         }
 
-        private void MakeProblemOpeningFiledDialog()
+        private void MakeProblemOpeningFileDialog()
         {
             MessageBox.Show(this, "There was a problem accessing the file.", "Problem with File",
                            MessageBoxButton.OK, MessageBoxImage.Exclamation);
