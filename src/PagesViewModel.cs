@@ -15,12 +15,12 @@ namespace RotatePDF
 {
     internal class PagesViewModel : ObservableObject
     {
+        private PdfDeleter deleter;
+        private string _file;
         /// <summary>
         /// locked is set while a delete runs; it disables both commands and blocks closing the
         /// window.
         /// </summary>
-        private PdfDeleter deleter;
-        private string _file;
         private bool locked;
 
         private ObservableCollection<int> _pages = new ObservableCollection<int>();
