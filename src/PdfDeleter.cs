@@ -62,10 +62,6 @@ namespace RotatePDF
                 File.Copy(tempFileNamePath, FileForPageRemoval);
                 onlyCopyInTemp = false;
             }
-            catch
-            {
-                throw;
-            }
             finally
             {
                 // The temporary file is removed unless a failed copy left it the only copy.
